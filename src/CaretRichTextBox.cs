@@ -1,4 +1,3 @@
-using MovieMaker.Common.Common;
 using System;
 using System.Linq;
 using System.Reflection;

@@ -7,7 +7,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using MovieMaker.Common.Common;
 using System.IO;
 
 namespace MovieMaker.Controls

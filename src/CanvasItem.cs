@@ -189,8 +189,8 @@ namespace MovieMaker.Controls
         public string ClipId { get; set; }
 
         /// <summary>
-        /// Puts the angle into the 0 to 360 range and truncates it to an integer. Only one turn is
-        /// taken off, so 370 gives 10 and -30 gives 330, but 800 gives 440.
+        /// Puts the angle into the 0 to 360 range and truncates it to an integer: 370 gives 10, -30
+        /// gives 330, 800 gives 80 and -400 gives 320.
         /// </summary>
         public double Rotate
         {
@@ -198,10 +198,7 @@ namespace MovieMaker.Controls
             {
                 var fullRotate = 360;
                 var tempRotate = this.rotate;
-                if (tempRotate > fullRotate)
-                {
-                    tempRotate -= fullRotate;
-                }
+                tempRotate %= fullRotate;
                 return (int)((tempRotate < 0 ? fullRotate : 0) + tempRotate);
             }
             set => rotate = value;
@@ -428,7 +425,7 @@ namespace MovieMaker.Controls
 
             if (!double.IsNaN(Height))
             {
-                scaleTransform.CenterY = -Height * RenderTransformOrigin.X;
+                scaleTransform.CenterY = -Height * RenderTransformOrigin.Y;
             }
         }
 

@@ -35,8 +35,8 @@ namespace MovieMaker.Controls
         {
 
             AdornerLayer layer = AdornerLayer.GetAdornerLayer(this);
-            // Only one adorner is created per decorator; on a second Loaded the existing adorner
-            // is kept and not added again.
+            // Only one adorner is added per decorator; Unloaded drops it, so the next Loaded makes
+            // and adds a new one.
             if (layer != null && adorner == null)
             {
                 ContentControl designerItem = DataContext as ContentControl;
@@ -60,9 +60,9 @@ namespace MovieMaker.Controls
             if (adorner != null)
             {
                 AdornerLayer adornerLayer = AdornerLayer.GetAdornerLayer(this);
-                // The adorner field is kept after removal, so a later Loaded does not create or
-                // re-add one.
+                // The field is cleared after removal, so a later Loaded makes and adds a new one.
                 adornerLayer?.Remove(adorner);
+                adorner = null;
             }
         }
         public bool DecoratorEnable

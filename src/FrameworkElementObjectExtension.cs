@@ -119,6 +119,7 @@ namespace MovieMaker.Controls
 
             MemoryStream stream = new MemoryStream();
             pngImage.Save(stream);
+            stream.Position = 0;
 
             var image = new BitmapImage();
             image.BeginInit();

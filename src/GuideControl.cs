@@ -24,6 +24,7 @@ namespace MovieMaker.Controls
         private void Init()
         {
             _guideViews = new List<GuideViewPage>();
+            this.Content = new Grid();
             this.Visibility = Visibility.Collapsed;
         }
 
@@ -57,8 +58,8 @@ namespace MovieMaker.Controls
         }
 
         /// <summary>
-        /// Content holds one element, and AddChild throws once content is set, so only one page can
-        /// be attached.
+        /// Every page is added to the Grid that is the control's content, so all pages stand in the
+        /// overlay and each places itself in its LayoutView handler.
         /// </summary>
         public void AddGuideView(params GuideViewPage[] guideView)
         {
@@ -66,7 +67,7 @@ namespace MovieMaker.Controls
             foreach (var view in guideView)
             {
                 view.ParentContent = this;
-                this.AddChild(view);
+                ((Grid)this.Content).Children.Add(view);
             }
         }
 

@@ -149,7 +149,7 @@ namespace MovieMaker.Controls
                         // RenderTransformOrigin, so the opposite edge stays put on screen. At
                         // angle 0 with scale 1, Top moves by minTop and Left does not move.
                         Canvas.SetTop(designerItem, Canvas.GetTop(designerItem) + (minTop * scaleTransform.ScaleY * Math.Cos(-angle) + transformOrigin.Y * minTop * (1 - Math.Cos(-angle))));
-                        Canvas.SetLeft(designerItem, Canvas.GetLeft(designerItem) + (minTop * scaleTransform.ScaleX * Math.Sin(-angle) - transformOrigin.X * minTop * Math.Sin(-angle)));
+                        Canvas.SetLeft(designerItem, Canvas.GetLeft(designerItem) + (minTop * scaleTransform.ScaleX * Math.Sin(-angle) - transformOrigin.Y * minTop * Math.Sin(-angle)));
                         designerItem.Height -= minTop;
                         break;
                     case System.Windows.VerticalAlignment.Bottom:

@@ -281,12 +281,40 @@ namespace MovieMaker.Controls
             return FindParent<T>(parent);
         }
 
+        /// <summary>
+        /// Replaces the caret adorner with one at the current caret, while the box has the keyboard
+        /// focus and its canvas has an adorner layer, so there is at most one caret.
+        /// </summary>
         public void AddCaretLayout()
         {
-
+            ClearCaretLayout();
+            if (!showCaret || caretCanvas == null)
+            {
+                return;
+            }
+            AdornerLayer layer = AdornerLayer.GetAdornerLayer(caretCanvas);
+            if (layer != null)
+            {
+                // The native caret's stored place stands in when the selection gives no rectangle.
+                Rect rect = GetPoint();
+                if (rect.IsEmpty)
+                {
+                    rect = GetCaretPoint();
+                }
+                if (!rect.IsEmpty)
+                {
+                    UpdateAdorner(layer, rect);
+                }
+            }
         }
+
+        /// <summary>
+        /// Layout has not placed the caret yet, so the caret is drawn later, at Loaded priority.
+        /// </summary>
         private void AddCaretAdornerLayout()
-        { }
+        {
+            this.Dispatcher.BeginInvoke(new Action(AddCaretLayout), System.Windows.Threading.DispatcherPriority.Loaded);
+        }
 
         private void UpdateAdorner(AdornerLayer layer, Rect rect)
         {

@@ -135,7 +135,11 @@ namespace MovieMaker.Controls
                 backBrush = new ImageBrush(GetImage(imagePath));
             }
             // Background may be set from another thread; then it is marshalled to the application
-            // dispatcher synchronously.
+            // dispatcher synchronously, so the brush is frozen to be usable there.
+            if (backBrush.CanFreeze)
+            {
+                backBrush.Freeze();
+            }
             if (this.CheckAccess())
             {
                 this.Background = backBrush;

@@ -82,8 +82,8 @@ namespace MovieMaker.Controls
         /// </summary>
         static void ScaleSpeed_Changed(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            var mainImage = sender as CanvasItem;
-            TransformGroup transformGroup = mainImage.RenderTransform as TransformGroup;
+            var canvasItem = sender as CanvasItem;
+            TransformGroup transformGroup = canvasItem.RenderTransform as TransformGroup;
             ScaleTransform scaleTransform = transformGroup?.Children.OfType<ScaleTransform>().FirstOrDefault();
             if (scaleTransform != null)
             {
@@ -406,10 +406,10 @@ namespace MovieMaker.Controls
         /// Sets the angle directly. The stored rotate field and the Rotate property are not updated
         /// here.
         /// </summary>
-        protected internal void SetRotate(double roateAngle)
+        protected internal void SetRotate(double rotateAngle)
         {
             var rt = GetRotateTransform();
-            rt.Angle = roateAngle;
+            rt.Angle = rotateAngle;
             InvalidateMeasure();
         }
         

@@ -22,11 +22,11 @@ namespace MovieMaker.Controls
         /// Draws a one unit wide caret line at the given point inside the adorned element, blinking
         /// forever once loaded.
         /// </summary>
-        public CaretAdorner(System.Windows.UIElement richTextBox,
-           Brush caretBrsuh, Point point, double height)
-            : base(richTextBox)
+        public CaretAdorner(System.Windows.UIElement adornedElement,
+           Brush caretBrush, Point point, double height)
+            : base(adornedElement)
         {
-            this.lineBrush = caretBrsuh;
+            this.lineBrush = caretBrush;
             // A null brush falls back to the system window colour so the caret is still drawn.
             if (lineBrush == null)
             {
@@ -45,7 +45,7 @@ namespace MovieMaker.Controls
             {
                 // Fades opacity from 1 to 0 over 950 ms and then jumps back to 1, rather than
                 // easing in and out.
-                DoubleAnimation animation = new DoubleAnimation(0.0, new Duration(TimeSpan.FromMilliseconds(950))); ;
+                DoubleAnimation animation = new DoubleAnimation(0.0, new Duration(TimeSpan.FromMilliseconds(950)));
                 animation.From = 1.0;
                 animation.RepeatBehavior = RepeatBehavior.Forever;
                 rect.BeginAnimation(OpacityProperty, animation);

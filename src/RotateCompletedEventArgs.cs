@@ -25,10 +25,10 @@ namespace MovieMaker.Controls
         /// <summary>
         /// Initializes a new instance of the RotateCompletedEventArgs class.
         /// </summary>
-        public RotateCompletedEventArgs(RoutedEvent routedEvent, Object source, double anglechange)
+        public RotateCompletedEventArgs(RoutedEvent routedEvent, Object source, double angleChange)
             : base(routedEvent, source)
         {
-            this.angleChange = anglechange;
+            this.angleChange = angleChange;
         }
 
     }

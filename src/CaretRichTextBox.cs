@@ -345,18 +345,18 @@ namespace MovieMaker.Controls
             {
                 return;
             }
-            AdornerLayer adorner = AdornerLayer.GetAdornerLayer(caretCanvas);
-            if (adorner != null)
+            AdornerLayer adornerLayer = AdornerLayer.GetAdornerLayer(caretCanvas);
+            if (adornerLayer != null)
             {
                 // Only CaretAdorner instances are removed, so other adorners on the canvas stay.
-                var hostItems = adorner.GetAdorners(caretCanvas);
+                var hostItems = adornerLayer.GetAdorners(caretCanvas);
                 if (hostItems != null && hostItems.Length > 0)
                 {
                     foreach (var adornerItem in hostItems)
                     {
                         if (adornerItem is CaretAdorner)
                         {
-                            adorner.Remove(adornerItem);
+                            adornerLayer.Remove(adornerItem);
                         }
                     }
                 }

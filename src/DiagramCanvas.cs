@@ -103,29 +103,29 @@ namespace MovieMaker.Controls
 
         private BitmapImage GetImage(string imagePath)
         {
-            var tmp = new BitmapImage();
+            var image = new BitmapImage();
             // A missing file gives an empty, unfrozen BitmapImage; a read or decode failure is
             // swallowed.
             if (File.Exists(imagePath))
             {
-                tmp.BeginInit();
+                image.BeginInit();
                 // OnLoad decodes the whole image during EndInit, so the stream can be disposed
                 // right after and the file is not kept open.
-                tmp.CacheOption = BitmapCacheOption.OnLoad;
+                image.CacheOption = BitmapCacheOption.OnLoad;
                 try
                 {
                     using (Stream stream = new MemoryStream(File.ReadAllBytes(imagePath)))
                     {
-                        tmp.StreamSource = stream;
-                        tmp.EndInit();
-                        tmp.Freeze();
+                        image.StreamSource = stream;
+                        image.EndInit();
+                        image.Freeze();
                     }
                 }
                 catch (Exception ex)
                 {
                 }
             }
-            return tmp;
+            return image;
         }
         public void SetBackgroundImg(string imagePath)
         {
@@ -225,30 +225,30 @@ namespace MovieMaker.Controls
         }
         internal void ShowSnapping(CanvasItem item)
         {
-            AdornerLayer adorner = AdornerLayer.GetAdornerLayer(this);
-            if (adorner != null)
+            AdornerLayer adornerLayer = AdornerLayer.GetAdornerLayer(this);
+            if (adornerLayer != null)
             {
                 // Old guides are removed first so only one SnappingAdorner is shown at a time.
                 ClearSnapping(item);
                 var brush = (Brush)new BrushConverter().ConvertFromString("#ff4aff");
-                SnappingAdorner generalAdorner = new SnappingAdorner(this, item, brush);
-                adorner.Add(generalAdorner);
+                SnappingAdorner snappingAdorner = new SnappingAdorner(this, item, brush);
+                adornerLayer.Add(snappingAdorner);
             }
         }
         internal void ClearSnapping(CanvasItem item)
         {
-            AdornerLayer adorner = AdornerLayer.GetAdornerLayer(this);
+            AdornerLayer adornerLayer = AdornerLayer.GetAdornerLayer(this);
 
-            if (adorner != null)
+            if (adornerLayer != null)
             {
-                var hostItems = adorner.GetAdorners(this);
+                var hostItems = adornerLayer.GetAdorners(this);
                 if (hostItems != null && hostItems.Length > 0)
                 {
                     foreach (var adornerItem in hostItems)
                     {
                         if (adornerItem is SnappingAdorner)
                         {
-                            adorner.Remove(adornerItem);
+                            adornerLayer.Remove(adornerItem);
                         }
                     }
 

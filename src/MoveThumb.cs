@@ -51,15 +51,15 @@ namespace MovieMaker.Controls
                 {
                     return;
                 }
-                Point DragDelta = new Point(e.HorizontalChange, e.VerticalChange);
+                Point dragDelta = new Point(e.HorizontalChange, e.VerticalChange);
                 if (rotateTransform != null)
                 {
                     // The rotation turns the mouse delta, which is in the thumb's own rotated
                     // space, back into canvas space.
-                    DragDelta = rotateTransform.Transform(DragDelta);
+                    dragDelta = rotateTransform.Transform(dragDelta);
                 }
-                Canvas.SetLeft(designerItem, Canvas.GetLeft(designerItem) + DragDelta.X);
-                Canvas.SetTop(designerItem, Canvas.GetTop(designerItem) + DragDelta.Y);
+                Canvas.SetLeft(designerItem, Canvas.GetLeft(designerItem) + dragDelta.X);
+                Canvas.SetTop(designerItem, Canvas.GetTop(designerItem) + dragDelta.Y);
                 var parent = this.designerItem.Parent as DiagramCanvas;
                 parent?.ShowSnapping(designerItem);
             }

@@ -27,7 +27,7 @@ namespace MovieMaker.Controls
             }
             this.visualCollection = new VisualCollection(this);
             editElement = currentElement;
-            CalculateGrid();
+            CalculateGuideLines();
         }
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace MovieMaker.Controls
         /// midline; Top gives the zero edge; Bottom with Right, together with isHorizontal, gives
         /// the far edge.
         /// </summary>
-        Line CreateGrid(HorizontalAlignment horizontalAlignment, VerticalAlignment verticalAlignment, double width, double height, bool isHorizontal)
+        Line CreateGuideLine(HorizontalAlignment horizontalAlignment, VerticalAlignment verticalAlignment, double width, double height, bool isHorizontal)
         {
             double x1, x2, y1;
             double y2 = 0;
@@ -90,7 +90,7 @@ namespace MovieMaker.Controls
         /// one horizontal guide, chosen in the order middle, top, bottom. A guide appears when the
         /// canvas line falls inside the element span widened by the threshold on each side.
         /// </summary>
-        void CalculateGrid()
+        void CalculateGuideLines()
         {
             double left = Canvas.GetLeft(editElement);
             double top = Canvas.GetTop(editElement);
@@ -100,44 +100,44 @@ namespace MovieMaker.Controls
             var threshold = 1;
             // The canvas size comes from its render size, so it is 0 before the first layout and
             // no center guide can match then.
-            var width2 = AdornedElement.RenderSize.Width;
-            var height2 = AdornedElement.RenderSize.Height;
+            var canvasWidth = AdornedElement.RenderSize.Width;
+            var canvasHeight = AdornedElement.RenderSize.Height;
 
             // Example: canvas 800 wide, element at left 350 and 100 wide. 349 < 400 < 451, so the
             // center line is drawn.
-            if (left - threshold < width2 / 2 && width2 / 2 < left + threshold + width)
+            if (left - threshold < canvasWidth / 2 && canvasWidth / 2 < left + threshold + width)
             {
                 // center guiding
-                var grid = CreateGrid(HorizontalAlignment.Center, VerticalAlignment.Bottom, width2, height2, false);
-                this.visualCollection.Add(grid);
+                var guideLine = CreateGuideLine(HorizontalAlignment.Center, VerticalAlignment.Bottom, canvasWidth, canvasHeight, false);
+                this.visualCollection.Add(guideLine);
             }
             else if (left - threshold < 0 && 0 < left + threshold + width)
             {
                 // left guiding
-                var grid = CreateGrid(HorizontalAlignment.Left, VerticalAlignment.Bottom, width2, height2, false);
-                this.visualCollection.Add(grid);
+                var guideLine = CreateGuideLine(HorizontalAlignment.Left, VerticalAlignment.Bottom, canvasWidth, canvasHeight, false);
+                this.visualCollection.Add(guideLine);
             }
-            else if (left - threshold < width2 && width2 < left + threshold + width)
+            else if (left - threshold < canvasWidth && canvasWidth < left + threshold + width)
             {
                 // right guiding
-                var grid = CreateGrid(HorizontalAlignment.Right, VerticalAlignment.Bottom, width2, height2, false);
-                this.visualCollection.Add(grid);
+                var guideLine = CreateGuideLine(HorizontalAlignment.Right, VerticalAlignment.Bottom, canvasWidth, canvasHeight, false);
+                this.visualCollection.Add(guideLine);
             }
             // vertical
-            if (top - threshold < height2 / 2 && height2 / 2 < top + threshold + height)
+            if (top - threshold < canvasHeight / 2 && canvasHeight / 2 < top + threshold + height)
             {
-                var grid = CreateGrid(HorizontalAlignment.Right, VerticalAlignment.Center, width2, height2, true);
-                this.visualCollection.Add(grid);
+                var guideLine = CreateGuideLine(HorizontalAlignment.Right, VerticalAlignment.Center, canvasWidth, canvasHeight, true);
+                this.visualCollection.Add(guideLine);
             }
             else if (top - threshold < 0 && 0 < top + threshold + height)
             {
-                var grid = CreateGrid(HorizontalAlignment.Right, VerticalAlignment.Top, width2, height2, true);
-                this.visualCollection.Add(grid);
+                var guideLine = CreateGuideLine(HorizontalAlignment.Right, VerticalAlignment.Top, canvasWidth, canvasHeight, true);
+                this.visualCollection.Add(guideLine);
             }
-            else if (top - threshold < height2 && height2 < top + threshold + height)
+            else if (top - threshold < canvasHeight && canvasHeight < top + threshold + height)
             {
-                var grid = CreateGrid(HorizontalAlignment.Right, VerticalAlignment.Bottom, width2, height2, true);
-                this.visualCollection.Add(grid);
+                var guideLine = CreateGuideLine(HorizontalAlignment.Right, VerticalAlignment.Bottom, canvasWidth, canvasHeight, true);
+                this.visualCollection.Add(guideLine);
             }
         }
 
@@ -146,7 +146,7 @@ namespace MovieMaker.Controls
             // Set the adorner layout
             if (visualCollection != null)
             {
-                // Every child is a Line, because CalculateGrid only ever adds Lines.
+                // Every child is a Line, because CalculateGuideLines only ever adds Lines.
                 foreach (Line visual in visualCollection)
                 {
                     visual.Arrange(new Rect(new Point(0, 0), finalSize));

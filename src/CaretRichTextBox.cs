@@ -195,7 +195,7 @@ namespace MovieMaker.Controls
                 GetPrivateProperty(Document, "TextWrapping")
                     .SetValue(Document, textWrap);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
             // Zero page padding makes the text start at the box's own edge.
@@ -223,26 +223,24 @@ namespace MovieMaker.Controls
         /// Returns Rect.Empty if any of the nonpublic members it reaches by reflection cannot be
         /// found or invoked.
         /// </summary>
-        private Rect GetPoint()
+        private Rect GetCaretRectangle()
         {
-            Rect point = Rect.Empty;
+            Rect caretRectangle = Rect.Empty;
             try
             {
                 var textSelection = GetPrivateProperty(this, "TextSelectionInternal").GetValue(this, null) as TextSelection;
-                var position = (TextPointer)GetPrivateMethod(textSelection, "IdentifyCaretPosition").Invoke(textSelection, new object[] { textSelection });
+                GetPrivateMethod(textSelection, "IdentifyCaretPosition").Invoke(textSelection, new object[] { textSelection });
 
                 var calculateCaretRectangleMethod = GetPrivateMethod(textSelection, "CalculateCaretRectangle");
-                var textPointer = CaretPosition;
-                point = (Rect)calculateCaretRectangleMethod.Invoke(textSelection, new object[] { textSelection, textPointer });
+                caretRectangle = (Rect)calculateCaretRectangleMethod.Invoke(textSelection, new object[] { textSelection, CaretPosition });
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
-            return point;
+            return caretRectangle;
         }
-        private Rect GetCaretPoint()
+        private Rect GetCaretElementRectangle()
         {
-            var textContainer = GetPrivateProperty(this, "TextContainer")?.GetValue(this, null);
             var textSelection = GetPrivateProperty(this, "TextSelectionInternal")?.GetValue(this, null) as TextSelection;
             var caretElement = GetPrivateProperty(textSelection, "CaretElement")?.GetValue(textSelection, null) as Adorner;
             var caretRectangle = Rect.Empty;
@@ -258,7 +256,7 @@ namespace MovieMaker.Controls
                     caretRectangle = new Rect((double)left, (double)top, 1, (double)win32Height);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -296,10 +294,10 @@ namespace MovieMaker.Controls
             if (layer != null)
             {
                 // The native caret's stored place stands in when the selection gives no rectangle.
-                Rect rect = GetPoint();
+                Rect rect = GetCaretRectangle();
                 if (rect.IsEmpty)
                 {
-                    rect = GetCaretPoint();
+                    rect = GetCaretElementRectangle();
                 }
                 if (!rect.IsEmpty)
                 {
@@ -372,7 +370,7 @@ namespace MovieMaker.Controls
                 var ctl = content.Template.FindName(name, content);
                 return (T)ctl;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
             return null;

@@ -121,7 +121,7 @@ namespace MovieMaker.Controls
                         image.Freeze();
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                 }
             }

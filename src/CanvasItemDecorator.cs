@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using System.Windows.Media;
 
 namespace MovieMaker.Controls
 {
@@ -40,8 +39,6 @@ namespace MovieMaker.Controls
             if (layer != null && adorner == null)
             {
                 ContentControl designerItem = DataContext as ContentControl;
-                var currentCanvas = VisualTreeHelper.GetParent(this) as DiagramCanvas;
-
                 adorner = new ResizeRotateAdorner(designerItem);
                 // The adorner is added to the layer later, at Loaded priority, and then gets the
                 // visibility stored in _adornerVisibility at that moment.

@@ -17,7 +17,7 @@ namespace MovieMaker.Controls
         {
             this.DataContext = this;
             Init();
-            this.Loaded += GuideContentControl_Loaded;
+            this.Loaded += GuideControl_Loaded;
             this.LayoutUpdated += OnLayoutUpdated;
         }
 
@@ -40,7 +40,7 @@ namespace MovieMaker.Controls
             }
         }
 
-        private void GuideContentControl_Loaded(object sender, RoutedEventArgs e)
+        private void GuideControl_Loaded(object sender, RoutedEventArgs e)
         {
             OnLayoutUpdated(sender, e);
         }

@@ -8,7 +8,6 @@ namespace MovieMaker.Controls
 
         public ItemRange(int startIndex, int endIndex)
         {
-            this = default(ItemRange);
             this.StartIndex = startIndex;
             this.EndIndex = endIndex;
         }
